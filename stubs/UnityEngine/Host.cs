@@ -6,173 +6,172 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 
-namespace UnityEngine
+namespace UnityEngine;
+
+public static class Host
 {
-    public static class Host
+    public static int errors;
+    public static int scene = -1;
+    internal static int sceneToLoad = -1;
+    static readonly Dictionary<int, Action> scenes = new Dictionary<int, Action>();
+    internal static readonly List<GameObject> objects = new List<GameObject>();
+    internal static readonly List<Timer> timers = new List<Timer>();
+    static readonly List<MonoBehaviour> toStart = new List<MonoBehaviour>();
+    static List<Component> toWake;
+    static HashSet<(BoxCollider, BoxCollider)> touching = new HashSet<(BoxCollider, BoxCollider)>();
+    static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
+    static int frame;
+
+    internal class Timer
     {
-        public static int errors;
-        public static int scene = -1;
-        internal static int sceneToLoad = -1;
-        static readonly Dictionary<int, Action> scenes = new Dictionary<int, Action>();
-        internal static readonly List<GameObject> objects = new List<GameObject>();
-        internal static readonly List<Timer> timers = new List<Timer>();
-        static readonly List<MonoBehaviour> toStart = new List<MonoBehaviour>();
-        static List<Component> toWake;
-        static HashSet<(BoxCollider, BoxCollider)> touching = new HashSet<(BoxCollider, BoxCollider)>();
-        static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
-        static int frame;
+        public MonoBehaviour owner;
+        public IEnumerator routine;
+        public string method;
+        public float due;
+    }
 
-        internal class Timer
+    public static void AddScene(int buildIndex, Action build) => scenes[buildIndex] = build;
+
+    // A prefab is an asset: it gets no Awake, no frames and no triggers; Instantiate copies it into the scene.
+    public static void Prefab(GameObject prefab)
+    {
+        prefab.asset = true;
+        objects.Remove(prefab);
+        foreach (Transform child in prefab.transform.children)
+            Prefab(child.gameObject);
+    }
+
+    public static void Run(float seconds)
+    {
+        for (int steps = (int)Math.Round(seconds / Time.fixedDeltaTime); steps > 0; steps--)
+            Step();
+    }
+
+    static void Step()
+    {
+        Time.time = ++frame * Time.fixedDeltaTime;
+        while (toStart.Count > 0)
         {
-            public MonoBehaviour owner;
-            public IEnumerator routine;
-            public string method;
-            public float due;
+            List<MonoBehaviour> starting = toStart.ToList();
+            toStart.Clear();
+            starting.ForEach(b => Call(b, "Start"));
         }
-
-        public static void AddScene(int buildIndex, Action build) => scenes[buildIndex] = build;
-
-        // A prefab is an asset: it gets no Awake, no frames and no triggers; Instantiate copies it into the scene.
-        public static void Prefab(GameObject prefab)
+        Each("FixedUpdate");
+        Triggers();
+        Each("Update");
+        foreach (Timer timer in timers.Where(t => t.due <= Time.time + 0.001f).ToList())
         {
-            prefab.asset = true;
-            objects.Remove(prefab);
-            foreach (Transform child in prefab.transform.children)
-                Prefab(child.gameObject);
-        }
-
-        public static void Run(float seconds)
-        {
-            for (int steps = (int)Math.Round(seconds / Time.fixedDeltaTime); steps > 0; steps--)
-                Step();
-        }
-
-        static void Step()
-        {
-            Time.time = ++frame * Time.fixedDeltaTime;
-            while (toStart.Count > 0)
-            {
-                List<MonoBehaviour> starting = toStart.ToList();
-                toStart.Clear();
-                starting.ForEach(b => Call(b, "Start"));
-            }
-            Each("FixedUpdate");
-            Triggers();
-            Each("Update");
-            foreach (Timer timer in timers.Where(t => t.due <= Time.time + 0.001f).ToList())
-            {
-                timers.Remove(timer);
-                if (timer.owner == null)
-                    continue;
-                if (timer.routine != null)
-                    Resume(timer.owner, timer.routine);
-                else
-                    Call(timer.owner, timer.method);
-            }
-            if (sceneToLoad >= 0)
-                Load();
-        }
-
-        static void Load()
-        {
-            foreach (GameObject root in objects.Where(o => o.transform.parent == null).ToList())
-                Object.Destroy(root);
-            scene = sceneToLoad;
-            sceneToLoad = -1;
-            toWake = new List<Component>();
-            scenes[scene]();
-            List<Component> waking = toWake;
-            toWake = null;
-            waking.ForEach(Wake);
-        }
-
-        // While a scene is put together its components wait; afterwards a new component wakes at once.
-        internal static void Add(Component component)
-        {
-            if (toWake != null)
-                toWake.Add(component);
+            timers.Remove(timer);
+            if (timer.owner == null)
+                continue;
+            if (timer.routine != null)
+                Resume(timer.owner, timer.routine);
             else
-                Wake(component);
+                Call(timer.owner, timer.method);
         }
+        if (sceneToLoad >= 0)
+            Load();
+    }
 
-        static void Wake(Component component)
-        {
-            if (component.gameObject.asset)
-                return;
-            Call(component, "Awake");
-            if (component is Behaviour behaviour && behaviour.enabled)
-                Call(component, "OnEnable");
-            if (component is MonoBehaviour script)
-                toStart.Add(script);
-        }
+    static void Load()
+    {
+        foreach (GameObject root in objects.Where(o => o.transform.parent == null).ToList())
+            Object.Destroy(root);
+        scene = sceneToLoad;
+        sceneToLoad = -1;
+        toWake = new List<Component>();
+        scenes[scene]();
+        List<Component> waking = toWake;
+        toWake = null;
+        waking.ForEach(Wake);
+    }
 
-        static void Each(string method)
-        {
-            foreach (GameObject obj in objects.ToList())
-                if (obj.activeInHierarchy)
-                    foreach (Component component in obj.components.ToList())
-                        if (component is Behaviour behaviour && behaviour.enabled)
-                            Call(component, method);
-        }
+    // While a scene is put together its components wait; afterwards a new component wakes at once.
+    internal static void Add(Component component)
+    {
+        if (toWake != null)
+            toWake.Add(component);
+        else
+            Wake(component);
+    }
 
-        internal static List<BoxCollider> Colliders() =>
-            objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<BoxCollider>().ToList();
+    static void Wake(Component component)
+    {
+        if (component.gameObject.asset)
+            return;
+        Call(component, "Awake");
+        if (component is Behaviour behaviour && behaviour.enabled)
+            Call(component, "OnEnable");
+        if (component is MonoBehaviour script)
+            toStart.Add(script);
+    }
 
-        // OnTriggerEnter goes to both objects when two colliders, one of them a trigger, begin to overlap.
-        static void Triggers()
-        {
-            List<BoxCollider> colliders = Colliders();
-            HashSet<(BoxCollider, BoxCollider)> now = new HashSet<(BoxCollider, BoxCollider)>();
-            for (int i = 0; i < colliders.Count; i++)
-                for (int j = i + 1; j < colliders.Count; j++)
-                {
-                    BoxCollider a = colliders[i], b = colliders[j];
-                    if (!(a.isTrigger || b.isTrigger) || !a.Overlaps(b))
-                        continue;
-                    now.Add((a, b));
-                    if (touching.Contains((a, b)))
-                        continue;
-                    a.gameObject.SendMessage("OnTriggerEnter", b);
-                    b.gameObject.SendMessage("OnTriggerEnter", a);
-                }
-            touching = now;
-        }
+    static void Each(string method)
+    {
+        foreach (GameObject obj in objects.ToList())
+            if (obj.activeInHierarchy)
+                foreach (Component component in obj.components.ToList())
+                    if (component is Behaviour behaviour && behaviour.enabled)
+                        Call(component, method);
+    }
 
-        internal static void Resume(MonoBehaviour owner, IEnumerator routine)
-        {
-            try
+    internal static List<BoxCollider> Colliders() =>
+        objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<BoxCollider>().ToList();
+
+    // OnTriggerEnter goes to both objects when two colliders, one of them a trigger, begin to overlap.
+    static void Triggers()
+    {
+        List<BoxCollider> colliders = Colliders();
+        HashSet<(BoxCollider, BoxCollider)> now = new HashSet<(BoxCollider, BoxCollider)>();
+        for (int i = 0; i < colliders.Count; i++)
+            for (int j = i + 1; j < colliders.Count; j++)
             {
-                if (routine.MoveNext())
-                    timers.Add(new Timer { owner = owner, routine = routine, due = Time.time + ((routine.Current as WaitForSeconds)?.seconds ?? 0.01f) });
+                BoxCollider a = colliders[i], b = colliders[j];
+                if (!(a.isTrigger || b.isTrigger) || !a.Overlaps(b))
+                    continue;
+                now.Add((a, b));
+                if (touching.Contains((a, b)))
+                    continue;
+                a.gameObject.SendMessage("OnTriggerEnter", b);
+                b.gameObject.SendMessage("OnTriggerEnter", a);
             }
-            catch (Exception e)
-            {
-                Log(e);
-            }
-        }
+        touching = now;
+    }
 
-        // Calls a script's message by name, as Unity does; an exception is logged and counted, and the frame goes on.
-        internal static void Call(Component component, string method, object value = null)
+    internal static void Resume(MonoBehaviour owner, IEnumerator routine)
+    {
+        try
         {
-            if (component.destroyed)
-                return;
-            Type type = component.GetType();
-            if (!methods.TryGetValue((type, method), out MethodInfo info))
-                methods[(type, method)] = info = type.GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            try
-            {
-                info?.Invoke(component, info.GetParameters().Length == 0 ? null : new[] { value });
-            }
-            catch (TargetInvocationException e)
-            {
-                Log(e.InnerException);
-            }
+            if (routine.MoveNext())
+                timers.Add(new Timer { owner = owner, routine = routine, due = Time.time + ((routine.Current as WaitForSeconds)?.seconds ?? 0.01f) });
         }
+        catch (Exception e)
+        {
+            Log(e);
+        }
+    }
 
-        static void Log(Exception e)
+    // Calls a script's message by name, as Unity does; an exception is logged and counted, and the frame goes on.
+    internal static void Call(Component component, string method, object value = null)
+    {
+        if (component.destroyed)
+            return;
+        Type type = component.GetType();
+        if (!methods.TryGetValue((type, method), out MethodInfo info))
+            methods[(type, method)] = info = type.GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+        try
         {
-            errors++;
-            Console.WriteLine(e);
+            info?.Invoke(component, info.GetParameters().Length == 0 ? null : new[] { value });
         }
+        catch (TargetInvocationException e)
+        {
+            Log(e.InnerException);
+        }
+    }
+
+    static void Log(Exception e)
+    {
+        errors++;
+        Console.WriteLine(e);
     }
 }

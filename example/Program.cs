@@ -1,5 +1,4 @@
-// The start: plays one session in the engine stand-in with scripted touches, and prints what happens,
-// read from the game's own state. Exits 1 when a script threw or the session did not reach its end.
+// The start: plays one session with scripted touches and prints what happens, read from the game's state.
 using System;
 using System.Linq;
 using Cinemachine;
@@ -51,18 +50,20 @@ static bool Play()
     {
         button.Move(true);
         Host.Run(1);
-        string[] down = Object.FindObjectsOfType<CharacterController>().Where(c => !c.anim.enabled).Select(c => c.name).ToArray();
+        string down = string.Join(", ", All<CharacterController>().Where(c => !c.anim.enabled).Select(c => c.name).Distinct());
         string progress = game.levelType == GameManager.LevelType.Race
-            ? "trackers " + string.Join(" ", Object.FindObjectsOfType<Slider>().Select(s => s.value.ToString("0.00"))) + (down.Length > 0 ? $"  down: {string.Join(", ", down)}" : "")
-            : $"runners {BonusCharacterController.instance.bonusCharacters.Count}, down {down.Length}";
-        CinemachineVirtualCamera live = Object.FindObjectsOfType<CinemachineVirtualCamera>().OrderByDescending(c => c.Priority).FirstOrDefault();
-        Console.WriteLine($"  {second,2} s  {progress}  camera " + (live == null ? "off" : $"{live.name} on {(live.Follow == null ? "none" : live.Follow.name)}"));
+            ? "trackers " + string.Join(" ", All<Slider>().Select(s => s.value.ToString("0.00")))
+            : $"runners {BonusCharacterController.instance.bonusCharacters.Count}";
+        CinemachineVirtualCamera live = All<CinemachineVirtualCamera>().OrderByDescending(c => c.Priority).FirstOrDefault();
+        Console.WriteLine($"  {second,2} s  {progress}  camera " + (live == null ? "off" : $"{live.name} on {(live.Follow == null ? "none" : live.Follow.name)}") + (down == "" ? "" : $"  down: {down}"));
         panel = Object.FindObjectOfType<Text>();
     }
-    foreach (var sounds in Object.FindObjectsOfType<CharacterController>().GroupBy(c => $"{c.name}: {string.Join(", ", c.GetComponent<AudioSource>().played.Select(s => s.name).DefaultIfEmpty("no sound"))}"))
+    foreach (var sounds in All<CharacterController>().GroupBy(c => $"{c.name}: {string.Join(", ", c.GetComponent<AudioSource>().played.Select(s => s.name).DefaultIfEmpty("no sound"))}"))
         Console.WriteLine($"  {sounds.Key}" + (sounds.Count() > 1 ? $" (x{sounds.Count()})" : ""));
     Console.WriteLine($"  Game over panel: {panel?.text.Replace("\n", " | ")}");
     Console.WriteLine($"  Sounds: {string.Join(", ", SoundManager.instance.SFX.played.Select(s => s.name))}");
     Console.WriteLine($"  Saved: playerLevel {PlayerPrefs.GetInt("playerLevel")}, levelsCompleted {PlayerPrefs.GetInt("levelsCompleted")}, coins {PlayerPrefs.GetInt("coins")}, lastBonusLevel {PlayerPrefs.GetInt("lastBonusLevel")}");
     return panel != null;
 }
+
+static T[] All<T>() where T : Object => Object.FindObjectsOfType<T>();

@@ -1,5 +1,5 @@
-// The host's part, as Unity's editor and player would do it: makes the prefabs and puts each scene together
-// in code from the game's own components, with the values a scene would hold, registered by build index.
+// The host's part: makes the prefabs and puts each scene together in code from the game's own components,
+// with the values a scene would hold, registered by build index.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -25,7 +25,7 @@ public static class Scenes
     public static void Set(object target, string field, object value) =>
         target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
 
-    public static GameObject Make(string name, Vector3 position, Transform parent = null, string tag = "Untagged")
+    public static GameObject Make(string name, Vector3 position = default, Transform parent = null, string tag = "Untagged")
     {
         GameObject obj = new GameObject(name) { tag = tag };
         obj.transform.parent = parent;
@@ -35,7 +35,7 @@ public static class Scenes
 
     public static GameObject Zone(string name, Vector3 position, Vector3 size, string tag = "Untagged")
     {
-        GameObject zone = Make(name, position, null, tag);
+        GameObject zone = Make(name, position, tag: tag);
         BoxCollider box = zone.AddComponent<BoxCollider>();
         box.size = size;
         box.isTrigger = true;
@@ -45,10 +45,10 @@ public static class Scenes
     static void Menu()
     {
         Loader();
-        GameObject field = Make("PlayerName", Vector3.zero);
+        GameObject field = Make("PlayerName");
         field.AddComponent<InputField>();
         field.AddComponent<PlayerName>();
-        Make("Main Camera", Vector3.zero, null, "MainCamera").AddComponent<Camera>();
+        Make("Main Camera", tag: "MainCamera").AddComponent<Camera>();
     }
 
     static void Race()
@@ -60,10 +60,9 @@ public static class Scenes
         PathCreator eventPath = Path("Event Path", 0);
         GameObject eventTrigger = Zone("Event Trigger", Vector3.zero, new Vector3(8, 3, 0.5f));
         eventTrigger.AddComponent<EventTrigger>();
-        Host.Prefab(eventTrigger);
         PathEvents events = eventPath.gameObject.AddComponent<PathEvents>();
         Set(events, "path", eventPath);
-        Set(events, "evenTriggerPrefab", eventTrigger);
+        Set(events, "evenTriggerPrefab", Host.Prefab(eventTrigger));
         events.pathEvents = new[] { Event(12, Angle.Side), Event(30, Angle.Top), Event(48, Angle.Back) };
         events.gameObject.SendMessage("OnValidate");
         events.gameObject.SendMessage("OnValidate");
@@ -77,36 +76,34 @@ public static class Scenes
         Set(ai, "rayOrigins", new[] { Make("Eyes", new Vector3(0, 1, 0.4f), enemy.transform).transform });
         Set(ai, "obstacleLayer", (LayerMask)(1 << ObstacleLayer));
         enemy.AddComponent<RandomName>();
-        Host.Prefab(player);
-        Host.Prefab(enemy);
-        Set(manager, "playerPrefab", player);
-        Set(manager, "enemyPrefab", enemy);
+        Set(manager, "playerPrefab", Host.Prefab(player));
+        Set(manager, "enemyPrefab", Host.Prefab(enemy));
 
         GameObject obstacle = Zone("Obstacle", new Vector3(0, 1, 28), new Vector3(1.2f, 2, 1), "Obstacle");
         obstacle.layer = ObstacleLayer;
         obstacle.AddComponent<ObstacleAnimation>();
         Zone("Jump", new Vector3(0, 1, 36), new Vector3(8, 2, 0.5f)).AddComponent<ActionTrigger>();
-        Zone("Ladder", new Vector3(0, 1, 42), new Vector3(8, 2, 0.5f)).AddComponent<ActionTrigger>().triggerType = ActionTrigger.TriggerType.Ladder;
-        ActionTrigger exit = Zone("Ladder Exit", new Vector3(0, 1, 50), new Vector3(8, 2, 0.5f)).AddComponent<ActionTrigger>();
-        exit.triggerType = ActionTrigger.TriggerType.Ladder;
-        exit.isExit = true;
+        for (int z = 42; z <= 50; z += 8)
+        {
+            ActionTrigger ladder = Zone("Ladder", new Vector3(0, 1, z), new Vector3(8, 2, 0.5f)).AddComponent<ActionTrigger>();
+            ladder.triggerType = ActionTrigger.TriggerType.Ladder;
+            ladder.isExit = z == 50;
+        }
     }
 
     static void Bonus()
     {
         GameManager manager = Level(GameManager.LevelType.Bonus);
         Path("Track", 0);
-        Make("Target Group", Vector3.zero).AddComponent<CinemachineTargetGroup>();
+        Make("Target Group").AddComponent<CinemachineTargetGroup>();
 
         GameObject runner = Runner("Runner", "Player", true);
         runner.AddComponent<BonusCharacter>();
-        GameObject crowd = Make("Bonus Player", Vector3.zero);
+        GameObject crowd = Make("Bonus Player");
         BonusCharacterController controller = crowd.AddComponent<BonusCharacterController>();
-        Set(controller, "bonusCharacterPrefab", runner);
+        Set(controller, "bonusCharacterPrefab", Host.Prefab(runner));
         Set(controller, "spawnPoints", Enumerable.Range(0, 20).Select(i => Make("Spawn " + i, new Vector3(i % 4 - 1.5f, 0, i / 4 * 1.2f), crowd.transform).transform).ToArray());
-        Host.Prefab(runner);
-        Host.Prefab(crowd);
-        Set(manager, "playerBonusPrefab", crowd);
+        Set(manager, "playerBonusPrefab", Host.Prefab(crowd));
 
         Zone("Obstacle", new Vector3(-1.5f, 1, 20), new Vector3(0.8f, 2, 1), "Obstacle");
         Zone("Obstacle", new Vector3(1.5f, 1, 34), new Vector3(0.8f, 2, 1), "Obstacle");
@@ -115,43 +112,40 @@ public static class Scenes
     // What the race and the bonus level share: manager, sounds, cameras, UI, finish, loader and the hold button.
     static GameManager Level(GameManager.LevelType type)
     {
-        GameManager manager = Make("GameManager", Vector3.zero).AddComponent<GameManager>();
+        GameManager manager = Make("GameManager").AddComponent<GameManager>();
         manager.levelType = type;
-        GameObject sounds = Make("SoundManager", Vector3.zero);
+        GameObject sounds = Make("SoundManager");
         SoundManager soundManager = sounds.AddComponent<SoundManager>();
         soundManager.SFX = sounds.AddComponent<AudioSource>();
-        soundManager.Music = sounds.AddComponent<AudioSource>();
         soundManager.win = new AudioClip { name = "win" };
         soundManager.lost = new AudioClip { name = "lost" };
-        Host.Prefab(sounds);
-        Set(manager, "soundManager", sounds);
+        Set(manager, "soundManager", Host.Prefab(sounds));
 
-        GameObject cameras = Make("Cameras", Vector3.zero);
-        Set(cameras.AddComponent<CameraController>(), "cameras", Enum.GetNames<Angle>().Select(n => Make(n, Vector3.zero, cameras.transform).AddComponent<CinemachineVirtualCamera>()).ToArray());
+        GameObject cameras = Make("Cameras");
+        Set(cameras.AddComponent<CameraController>(), "cameras", Enum.GetNames<Angle>().Select(n => Make(n, parent: cameras.transform).AddComponent<CinemachineVirtualCamera>()).ToArray());
         Make("Main Camera", new Vector3(0, 5, -6), null, "MainCamera").AddComponent<Camera>();
 
-        GameObject canvas = Make("Canvas", Vector3.zero);
-        GameObject tracker = Make("Tracker", Vector3.zero);
+        GameObject canvas = Make("Canvas");
+        GameObject tracker = Make("Tracker");
         tracker.AddComponent<Slider>();
         tracker.AddComponent<Image>();
-        Host.Prefab(tracker);
-        GameObject panel = Make("Game Over Panel", Vector3.zero, canvas.transform);
+        GameObject panel = Make("Game Over Panel", parent: canvas.transform);
         panel.SetActive(false);
         UIManager ui = canvas.AddComponent<UIManager>();
-        Set(ui, "trackerPrefab", tracker);
-        Set(ui, "trackerParent", Make("Progress Bar", Vector3.zero, canvas.transform).transform);
+        Set(ui, "trackerPrefab", Host.Prefab(tracker));
+        Set(ui, "trackerParent", Make("Progress Bar", parent: canvas.transform).transform);
         Set(ui, "gameOverPanel", panel);
         Set(ui, "gameOverText", panel.AddComponent<Text>());
 
         Zone("Finish", new Vector3(0, 1, 62), new Vector3(12, 2, 1), "Finish").AddComponent<Finish>();
         Loader();
-        Make("Hold Button", Vector3.zero).AddComponent<PlayerInputUI>();
+        Make("Hold Button").AddComponent<PlayerInputUI>();
         return manager;
     }
 
     static void Loader()
     {
-        GameObject loader = Make("LevelLoader", Vector3.zero);
+        GameObject loader = Make("LevelLoader");
         loader.AddComponent<Animator>();
         LevelLoader levelLoader = loader.AddComponent<LevelLoader>();
         levelLoader.raceScenes = new LevelLoader.Range { first = 1, last = 1 };
@@ -160,7 +154,7 @@ public static class Scenes
 
     static PathCreator Path(string name, float x)
     {
-        PathCreator path = Make(name, Vector3.zero).AddComponent<PathCreator>();
+        PathCreator path = Make(name).AddComponent<PathCreator>();
         path.path = new VertexPath(new Vector3(x, 0, 0), new Vector3(x, 0, 70));
         return path;
     }
@@ -170,14 +164,14 @@ public static class Scenes
     // A runner prefab: collider, ragdoll hips, skinned body, name tag, animator with the jump clip, sounds.
     static GameObject Runner(string name, string tag, bool randomSkin)
     {
-        GameObject runner = Make(name, Vector3.zero, null, tag);
+        GameObject runner = Make(name, tag: tag);
         BoxCollider box = runner.AddComponent<BoxCollider>();
         box.center = new Vector3(0, 0.9f, 0);
         box.size = new Vector3(0.6f, 1.8f, 0.6f);
         Rigidbody hips = Make("Hips", new Vector3(0, 1, 0), runner.transform).AddComponent<Rigidbody>();
         hips.useGravity = false;
         hips.isKinematic = true;
-        Make("Body", Vector3.zero, runner.transform).AddComponent<SkinnedMeshRenderer>();
+        Make("Body", parent: runner.transform).AddComponent<SkinnedMeshRenderer>();
         Make("Name Tag", new Vector3(0, 2.2f, 0), runner.transform).AddComponent<Billboard>();
         runner.AddComponent<Animator>().clips["Jump"] = new[]
         {

@@ -1,5 +1,4 @@
-// Stand-in of Unity's Cinemachine package (not its code): virtual cameras with a target and a priority,
-// and a target group that keeps its members.
+// Stand-in of Unity's Cinemachine package (not its code): virtual cameras and a target group.
 using System.Collections.Generic;
 using UnityEngine;
 

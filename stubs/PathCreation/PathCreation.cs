@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace PathCreation;
 
-public enum EndOfPathInstruction { Loop, Reverse, Stop }
+public enum EndOfPathInstruction { Loop, Stop }
 
 public class PathCreator : MonoBehaviour
 {
@@ -63,8 +63,6 @@ public class VertexPath
     {
         if (endOfPathInstruction == EndOfPathInstruction.Loop)
             distance = (distance % length + length) % length;
-        else if (endOfPathInstruction == EndOfPathInstruction.Reverse)
-            distance = length - MathF.Abs((distance % (2 * length) + 2 * length) % (2 * length) - length);
         else
             distance = Math.Clamp(distance, 0, length);
         int i = 0;

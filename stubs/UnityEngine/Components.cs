@@ -1,5 +1,4 @@
-// Stand-in of the Unity engine (not Unity's code): physics, animation, audio, rendering, assets and saved
-// preferences, with only the members that the game's scripts and the example call.
+// Stand-in of the Unity engine (not Unity's code): physics, animation, audio, rendering, assets, preferences.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -19,8 +18,8 @@ public class BoxCollider : Collider
     public Vector3 center;
     public Vector3 size = Vector3.one;
 
-    internal Vector3 min => transform.position + center - size / 2;
-    internal Vector3 max => transform.position + center + size / 2;
+    internal Vector3 min => transform.position + center - size * 0.5f;
+    internal Vector3 max => transform.position + center + size * 0.5f;
 
     internal bool Overlaps(BoxCollider other)
     {
@@ -48,17 +47,12 @@ public struct Ray
 {
     public Vector3 origin, direction;
 
-    public Ray(Vector3 origin, Vector3 direction)
-    {
-        this.origin = origin;
-        this.direction = direction.normalized;
-    }
+    public Ray(Vector3 origin, Vector3 direction) => (this.origin, this.direction) = (origin, direction.normalized);
 }
 
 public struct RaycastHit
 {
     public Collider collider;
-    public float distance;
 }
 
 public static class Physics
@@ -67,7 +61,7 @@ public static class Physics
     public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
     {
         hitInfo = new RaycastHit();
-        foreach (BoxCollider box in Host.Colliders().Where(c => (layerMask & (1 << c.gameObject.layer)) != 0))
+        foreach (BoxCollider box in Host.Live<BoxCollider>().Where(c => (layerMask & (1 << c.gameObject.layer)) != 0))
         {
             float near = 0, far = maxDistance;
             for (int i = 0; i < 3; i++)
@@ -78,7 +72,7 @@ public static class Physics
             }
             if (near <= far)
             {
-                hitInfo = new RaycastHit { collider = box, distance = near };
+                hitInfo = new RaycastHit { collider = box };
                 maxDistance = near;
             }
         }
@@ -93,7 +87,7 @@ public class AnimationEvent
     public int intParameter;
 }
 
-// Keeps its parameters; a clip given for a trigger sends its events to this object when their time has passed.
+// Keeps its parameters; a trigger's clip, given by the host, sends its events to this object on time.
 public class Animator : Behaviour
 {
     public Dictionary<string, AnimationEvent[]> clips = new Dictionary<string, AnimationEvent[]>();
@@ -103,10 +97,9 @@ public class Animator : Behaviour
     public void SetFloat(string name, float value) => parameters[name] = value;
     public void SetBool(string name, bool value) => parameters[name] = value;
     public void SetInteger(string name, int value) => parameters[name] = value;
-    public float GetFloat(string name) => Get<float>(name);
     public bool GetBool(string name) => Get<bool>(name);
     public int GetInteger(string name) => Get<int>(name);
-    T Get<T>(string name) => parameters.TryGetValue(name, out object value) ? (T)value : default;
+    T Get<T>(string name) => parameters.GetValueOrDefault(name) is T value ? value : default;
 
     public void SetTrigger(string name)
     {
@@ -169,39 +162,29 @@ public class ScriptableObject : Object
 {
 }
 
-// Loads from the Resources folder beside the program: a .txt file is a TextAsset; any other file names a
-// ScriptableObject type on its first line, then "field: name r g b" for each Material it holds.
+// Loads from the Resources folder beside the program: a .txt file is a TextAsset; another file is the
+// ScriptableObject it names, "Type materialField r g b", holding a Material named after the file.
 public static class Resources
 {
     static string Folder => Path.Combine(AppContext.BaseDirectory, "Resources");
 
-    public static Object Load(string path)
-    {
-        string file = Directory.GetFiles(Path.GetDirectoryName(Path.Combine(Folder, path)), Path.GetFileName(path) + ".*").FirstOrDefault();
-        return file == null ? null : Read(file);
-    }
+    public static Object Load(string path) =>
+        Directory.GetFiles(Path.Combine(Folder, Path.GetDirectoryName(path)), Path.GetFileName(path) + ".*").Select(Read).FirstOrDefault();
 
     public static Object[] LoadAll(string path) =>
         Directory.GetFiles(Path.Combine(Folder, path)).OrderBy(f => f, StringComparer.Ordinal).Select(Read).ToArray();
 
     static Object Read(string file)
     {
-        string text = File.ReadAllText(file);
-        Object asset = file.EndsWith(".txt") ? new TextAsset { text = text } : Asset(text.Split('\n'));
-        asset.name = Path.GetFileNameWithoutExtension(file);
-        return asset;
-    }
-
-    static Object Asset(string[] lines)
-    {
-        Type type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(lines[0].Trim())).First(t => t != null);
+        string name = Path.GetFileNameWithoutExtension(file), text = File.ReadAllText(file);
+        if (file.EndsWith(".txt"))
+            return new TextAsset { name = name, text = text };
+        string[] words = text.Split(' ');
+        Type type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(words[0])).First(t => t != null);
         Object asset = (Object)Activator.CreateInstance(type);
-        foreach (string[] line in lines.Skip(1).Where(l => l.Contains(':')).Select(l => l.Split(':')))
-        {
-            string[] words = line[1].Trim().Split(' ');
-            float[] rgb = words.Skip(1).Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
-            type.GetField(line[0].Trim()).SetValue(asset, new Material { name = words[0], color = new Color(rgb[0], rgb[1], rgb[2]) });
-        }
+        asset.name = name;
+        float[] rgb = words.Skip(2).Select(w => float.Parse(w, CultureInfo.InvariantCulture)).ToArray();
+        type.GetField(words[1]).SetValue(asset, new Material { name = name, color = new Color(rgb[0], rgb[1], rgb[2]) });
         return asset;
     }
 }
@@ -211,29 +194,20 @@ public static class PlayerPrefs
 {
     static readonly Dictionary<string, object> values = new Dictionary<string, object>();
 
-    public static int GetInt(string key, int defaultValue = 0) => values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
+    public static int GetInt(string key, int defaultValue = 0) => values.GetValueOrDefault(key) is int value ? value : defaultValue;
     public static void SetInt(string key, int value) => values[key] = value;
-    public static string GetString(string key, string defaultValue = "") => values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
+    public static string GetString(string key, string defaultValue = "") => values.GetValueOrDefault(key) as string ?? defaultValue;
     public static void SetString(string key, string value) => values[key] = value;
     public static void DeleteAll() => values.Clear();
 }
 
-public class WaitForSeconds
+public class WaitForSeconds(float seconds)
 {
-    public readonly float seconds;
-    public WaitForSeconds(float seconds) => this.seconds = seconds;
+    public readonly float seconds = seconds;
 }
 
 public class SerializeField : Attribute { }
 public class HideInInspector : Attribute { }
 public class SpaceAttribute : Attribute { }
-
-public class HeaderAttribute : Attribute
-{
-    public HeaderAttribute(string header) { }
-}
-
-public class RequireComponent : Attribute
-{
-    public RequireComponent(Type requiredComponent) { }
-}
+public class HeaderAttribute(string header) : Attribute { }
+public class RequireComponent(Type requiredComponent) : Attribute { }

@@ -1,5 +1,5 @@
-// Stand-in of the Unity engine (not Unity's code): the player loop. Host is this stand-in's own API for the
-// program that plays the scenes: register a scene by build index, mark a prefab, run the frames, count errors.
+// Stand-in of the Unity engine (not Unity's code): the player loop. Host is its own API for the program that
+// plays the scenes: register a scene by build index, mark a prefab, run the frames, count script errors.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -19,26 +19,20 @@ public static class Host
     static readonly List<MonoBehaviour> toStart = new List<MonoBehaviour>();
     static List<Component> toWake;
     static HashSet<(BoxCollider, BoxCollider)> touching = new HashSet<(BoxCollider, BoxCollider)>();
-    static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
     static int frame;
 
-    internal class Timer
-    {
-        public MonoBehaviour owner;
-        public IEnumerator routine;
-        public string method;
-        public float due;
-    }
+    internal record Timer(MonoBehaviour owner, IEnumerator routine, string method, float due);
 
     public static void AddScene(int buildIndex, Action build) => scenes[buildIndex] = build;
 
     // A prefab is an asset: it gets no Awake, no frames and no triggers; Instantiate copies it into the scene.
-    public static void Prefab(GameObject prefab)
+    public static GameObject Prefab(GameObject prefab)
     {
         prefab.asset = true;
         objects.Remove(prefab);
         foreach (Transform child in prefab.transform.children)
             Prefab(child.gameObject);
+        return prefab;
     }
 
     public static void Run(float seconds)
@@ -108,32 +102,27 @@ public static class Host
 
     static void Each(string method)
     {
-        foreach (GameObject obj in objects.ToList())
-            if (obj.activeInHierarchy)
-                foreach (Component component in obj.components.ToList())
-                    if (component is Behaviour behaviour && behaviour.enabled)
-                        Call(component, method);
+        foreach (Behaviour behaviour in Live<Behaviour>())
+            if (behaviour.enabled)
+                Call(behaviour, method);
     }
 
-    internal static List<BoxCollider> Colliders() =>
-        objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<BoxCollider>().ToList();
+    internal static List<T> Live<T>() => objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<T>().ToList();
 
     // OnTriggerEnter goes to both objects when two colliders, one of them a trigger, begin to overlap.
     static void Triggers()
     {
-        List<BoxCollider> colliders = Colliders();
+        List<BoxCollider> colliders = Live<BoxCollider>();
         HashSet<(BoxCollider, BoxCollider)> now = new HashSet<(BoxCollider, BoxCollider)>();
         for (int i = 0; i < colliders.Count; i++)
             for (int j = i + 1; j < colliders.Count; j++)
             {
                 BoxCollider a = colliders[i], b = colliders[j];
-                if (!(a.isTrigger || b.isTrigger) || !a.Overlaps(b))
-                    continue;
-                now.Add((a, b));
-                if (touching.Contains((a, b)))
-                    continue;
-                a.gameObject.SendMessage("OnTriggerEnter", b);
-                b.gameObject.SendMessage("OnTriggerEnter", a);
+                if ((a.isTrigger || b.isTrigger) && a.Overlaps(b) && now.Add((a, b)) && !touching.Contains((a, b)))
+                {
+                    a.gameObject.SendMessage("OnTriggerEnter", b);
+                    b.gameObject.SendMessage("OnTriggerEnter", a);
+                }
             }
         touching = now;
     }
@@ -143,7 +132,7 @@ public static class Host
         try
         {
             if (routine.MoveNext())
-                timers.Add(new Timer { owner = owner, routine = routine, due = Time.time + ((routine.Current as WaitForSeconds)?.seconds ?? 0.01f) });
+                timers.Add(new Timer(owner, routine, null, Time.time + ((routine.Current as WaitForSeconds)?.seconds ?? 0.01f)));
         }
         catch (Exception e)
         {
@@ -156,9 +145,7 @@ public static class Host
     {
         if (component.destroyed)
             return;
-        Type type = component.GetType();
-        if (!methods.TryGetValue((type, method), out MethodInfo info))
-            methods[(type, method)] = info = type.GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+        MethodInfo info = component.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
         try
         {
             info?.Invoke(component, info.GetParameters().Length == 0 ? null : new[] { value });

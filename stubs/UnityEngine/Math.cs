@@ -16,13 +16,11 @@ public struct Vector3
 
     public float this[int i] => i == 0 ? x : i == 1 ? y : z;
     public float magnitude => MathF.Sqrt(Dot(this, this));
-    public Vector3 normalized => magnitude > 1e-5f ? this / magnitude : zero;
+    public Vector3 normalized => magnitude > 1e-5f ? this * (1 / magnitude) : zero;
 
     public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
     public static Vector3 operator -(Vector3 a, Vector3 b) => a + b * -1;
     public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
-    public static Vector3 operator *(float d, Vector3 a) => a * d;
-    public static Vector3 operator /(Vector3 a, float d) => a * (1 / d);
 
     public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
     public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
@@ -36,7 +34,6 @@ public struct Quaternion
     public Quaternion(float x, float y, float z, float w) => (this.x, this.y, this.z, this.w) = (x, y, z, w);
 
     public static Quaternion identity => new Quaternion(0, 0, 0, 1);
-    public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
 
     // Looks along forward with world up: a turn about y, then a tilt about x.
     public static Quaternion LookRotation(Vector3 forward)
@@ -45,19 +42,14 @@ public struct Quaternion
         if (f.magnitude == 0)
             return identity;
         float yaw = MathF.Atan2(f.x, f.z) / 2, pitch = -MathF.Asin(f.y) / 2;
-        return new Quaternion(0, MathF.Sin(yaw), 0, MathF.Cos(yaw)) * new Quaternion(MathF.Sin(pitch), 0, 0, MathF.Cos(pitch));
+        float cy = MathF.Cos(yaw), sy = MathF.Sin(yaw), cp = MathF.Cos(pitch), sp = MathF.Sin(pitch);
+        return new Quaternion(cy * sp, sy * cp, -sy * sp, cy * cp);
     }
-
-    public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(
-        a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
-        a.w * b.y - a.x * b.z + a.y * b.w + a.z * b.x,
-        a.w * b.z + a.x * b.y - a.y * b.x + a.z * b.w,
-        a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
 
     public static Vector3 operator *(Quaternion q, Vector3 v)
     {
-        Vector3 u = new Vector3(q.x, q.y, q.z), t = 2 * Vector3.Cross(u, v);
-        return v + q.w * t + Vector3.Cross(u, t);
+        Vector3 u = new Vector3(q.x, q.y, q.z), t = Vector3.Cross(u, v) * 2;
+        return v + t * q.w + Vector3.Cross(u, t);
     }
 }
 

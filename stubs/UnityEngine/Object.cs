@@ -1,5 +1,4 @@
-// Stand-in of the Unity engine (not Unity's code): objects, components and the transform hierarchy,
-// with only the members that the game's scripts and the example call.
+// Stand-in of the Unity engine (not Unity's code): objects, components, the transform hierarchy.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -16,11 +15,7 @@ public class Object
     public virtual string name { get => objectName; set => objectName = value; }
 
     // A destroyed object compares equal to null, as in Unity.
-    public static bool operator ==(Object a, Object b)
-    {
-        bool aNull = a is null || a.destroyed, bNull = b is null || b.destroyed;
-        return aNull || bNull ? aNull && bNull : ReferenceEquals(a, b);
-    }
+    public static bool operator ==(Object a, Object b) => ReferenceEquals(a?.destroyed == true ? null : a, b?.destroyed == true ? null : b);
 
     public static bool operator !=(Object a, Object b) => !(a == b);
 
@@ -41,8 +36,7 @@ public class Object
 
     static GameObject Copy(GameObject original, Transform parent, Dictionary<Object, Object> copies)
     {
-        GameObject copy = new GameObject(original.name) { tag = original.tag, layer = original.layer };
-        copy.SetActive(original.activeSelf);
+        GameObject copy = new GameObject(original.name) { tag = original.tag, layer = original.layer, active = original.active };
         copy.transform.parent = parent;
         copies[original] = copy;
         foreach (Component component in original.components)
@@ -57,21 +51,17 @@ public class Object
     {
         if (value is Object original)
             return copies.TryGetValue(original, out Object copy) ? copy : original;
-        if (value is Array array)
+        if (!(value is IList list))
+            return value;
+        IList result = (IList)(value is Array array ? array.Clone() : Activator.CreateInstance(value.GetType()));
+        for (int i = 0; i < list.Count; i++)
         {
-            Array copy = (Array)array.Clone();
-            for (int i = 0; i < copy.Length; i++)
-                copy.SetValue(Remap(array.GetValue(i), copies), i);
-            return copy;
+            if (value is Array)
+                result[i] = Remap(list[i], copies);
+            else
+                result.Add(Remap(list[i], copies));
         }
-        if (value is IList list && value.GetType().IsGenericType)
-        {
-            IList copy = (IList)Activator.CreateInstance(value.GetType());
-            foreach (object item in list)
-                copy.Add(Remap(item, copies));
-            return copy;
-        }
-        return value;
+        return result;
     }
 
     public static void Destroy(GameObject obj)
@@ -88,8 +78,7 @@ public class Object
         Host.objects.Remove(obj);
     }
 
-    public static T[] FindObjectsOfType<T>() where T : Object =>
-        Host.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<T>().ToArray();
+    public static T[] FindObjectsOfType<T>() where T : Object => Host.Live<T>().ToArray();
 
     public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
 }
@@ -101,7 +90,7 @@ public class GameObject : Object
     public Transform transform { get; }
     internal readonly List<Component> components = new List<Component>();
     internal bool asset;
-    bool active = true;
+    internal bool active = true;
 
     public GameObject(string name = "GameObject")
     {
@@ -110,7 +99,6 @@ public class GameObject : Object
         Host.objects.Add(this);
     }
 
-    public bool activeSelf => active;
     public bool activeInHierarchy => active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
     public void SetActive(bool value) => active = value;
 
@@ -129,7 +117,6 @@ public class GameObject : Object
     }
 
     public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
-    public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
 
     public T[] GetComponentsInChildren<T>() =>
         components.OfType<T>().Concat(transform.children.SelectMany(c => c.gameObject.GetComponentsInChildren<T>())).ToArray();
@@ -150,7 +137,7 @@ public class Component : Object
     public override string name { get => gameObject.name; set => gameObject.name = value; }
 
     public T GetComponent<T>() => gameObject.GetComponent<T>();
-    public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
+    public T GetComponentInChildren<T>() => gameObject.GetComponentsInChildren<T>().FirstOrDefault();
     public T[] GetComponentsInChildren<T>() => gameObject.GetComponentsInChildren<T>();
 }
 
@@ -163,14 +150,15 @@ public class MonoBehaviour : Behaviour
 {
     public void StartCoroutine(IEnumerator routine) => Host.Resume(this, routine);
     public void StopCoroutine(IEnumerator routine) => Host.timers.RemoveAll(t => t.routine == routine);
-    public void Invoke(string methodName, float time) => Host.timers.Add(new Host.Timer { owner = this, method = methodName, due = Time.time + time });
+    public void Invoke(string methodName, float time) => Host.timers.Add(new Host.Timer(this, null, methodName, Time.time + time));
     public static void print(object message) => Console.WriteLine(message);
 }
 
+// A child follows its parent's position; each rotation is the object's own.
 public class Transform : Component
 {
     public Vector3 localPosition;
-    public Quaternion localRotation = Quaternion.identity;
+    public Quaternion rotation = Quaternion.identity;
     public Vector3 localScale = Vector3.one;
     internal readonly List<Transform> children = new List<Transform>();
     Transform parentTransform;
@@ -180,7 +168,6 @@ public class Transform : Component
         get => parentTransform;
         set
         {
-            parentTransform?.children.Remove(this);
             parentTransform = value;
             value?.children.Add(this);
         }
@@ -188,14 +175,8 @@ public class Transform : Component
 
     public Vector3 position
     {
-        get => parent == null ? localPosition : parent.position + parent.rotation * localPosition;
-        set => localPosition = parent == null ? value : Quaternion.Inverse(parent.rotation) * (value - parent.position);
-    }
-
-    public Quaternion rotation
-    {
-        get => parent == null ? localRotation : parent.rotation * localRotation;
-        set => localRotation = parent == null ? value : Quaternion.Inverse(parent.rotation) * value;
+        get => parent == null ? localPosition : parent.position + localPosition;
+        set => localPosition = parent == null ? value : value - parent.position;
     }
 
     public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }

@@ -1,5 +1,4 @@
-// Stand-in of the Unity engine (not Unity's code): UI, events, scene loading and the audio mixer,
-// with only the members that the game's scripts and the example call.
+// Stand-in of the Unity engine (not Unity's code): UI, events, scene loading and the audio mixer.
 using System.Collections.Generic;
 using UnityEngine.Events;
 
@@ -49,7 +48,7 @@ namespace UnityEngine.SceneManagement
 {
     public static class SceneManager
     {
-        // At the end of the frame the scene is destroyed and the one registered for this build index is put together.
+        // At the end of the frame: the scene is destroyed and the one registered for this index put together.
         public static void LoadScene(int sceneBuildIndex) => Host.sceneToLoad = sceneBuildIndex;
     }
 }

@@ -78,6 +78,6 @@ public static class Random
     static System.Random random = new System.Random();
 
     public static void InitState(int seed) => random = new System.Random(seed);
-    public static float Range(float minInclusive, float maxInclusive) => minInclusive + (float)random.NextDouble() * (maxInclusive - minInclusive);
+    public static float Range(float minInclusive, float maxInclusive) => minInclusive + (maxInclusive - minInclusive) * random.Next(1025) / 1024;
     public static int Range(int minInclusive, int maxExclusive) => random.Next(minInclusive, maxExclusive);
 }

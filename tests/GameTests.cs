@@ -95,8 +95,8 @@ public class GameTests : IDisposable
 
         PlayerPrefs.SetInt("playerLevel", 4);
         game = Load(1, 3.1f);
-        game.PlayerArrived(Player.gameObject);
         game.PlayerArrived(Bots[0].gameObject);
+        game.PlayerArrived(Player.gameObject);
         Assert.Equal(4, PlayerPrefs.GetInt("playerLevel"));
         Assert.Equal(1, PlayerPrefs.GetInt("levelsCompleted"));
     }

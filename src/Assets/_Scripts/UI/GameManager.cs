@@ -134,7 +134,7 @@ public class GameManager : MonoBehaviour
             finishedPlayers.Add(player);
 
             if (player.tag == "Player")
-                if (players.Count > 1 && !playerLost)
+                if (players.Count > 0 && !playerLost)
                     playerWon = true;
 
             if (players.Count <= 1) 

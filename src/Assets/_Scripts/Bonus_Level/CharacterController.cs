@@ -54,18 +54,18 @@ public class CharacterController : MonoBehaviour
         mySkinController = GetComponent<CharacterSkin>();
         audioSource = GetComponent<AudioSource>();
 
-        float randomPower = 1f;
+        float trackerScale = 1f;
         speedLimit = 1f;
 
         canBeControlled = true;
 
         if (gameObject.tag == "Player")
-            randomPower = 1.3f;
+            trackerScale = 1.3f;
         
         mySkinController.Init();
 
         if (GameManager.instance.levelType == GameManager.LevelType.Race)
-            UIManager.instance.InitTracker(this, mySkinController.skin, randomPower);
+            UIManager.instance.InitTracker(this, mySkinController.skin, trackerScale);
     }
 
     private void Start()

@@ -22,7 +22,7 @@ public class AIInput : MonoBehaviour
 
     private void OnDisable()
     {
-        GameManager.OnStart -= StartRunning; ;
+        GameManager.OnStart -= StartRunning;
     }
 
 
